@@ -228,3 +228,29 @@ namespace NinjaTrader.NinjaScript.DrawingTools
 		TopRight,
 	}
 } // namespace NinjaTrader.NinjaScript.DrawingTools
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator
+	{
+		public SELRABEXLog SELRABEXLog(int LogType)
+		{
+			return AddIndicator(new SELRABEXLog(), indicator => indicator.LogType = LogType);
+		}
+	}
+}
+
+namespace NinjaTrader.NinjaScript.Strategies
+{
+	public partial class Strategy
+	{
+		public Indicators.SELRABEXLog SELRABEXLog(int LogType)
+		{
+			return AddIndicator(new Indicators.SELRABEXLog(), indicator => indicator.LogType = LogType);
+		}
+	}
+}
+
+#endregion

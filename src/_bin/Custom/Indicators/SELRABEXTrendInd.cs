@@ -324,3 +324,49 @@ namespace NinjaTrader.NinjaScript.Indicators
 		#endregion
 	}
 }
+
+#region NinjaScript generated code. Neither change nor remove.
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator
+	{
+		public SELRABEXTrendInd SELRABEXTrendInd(int UTScope, int UTSmooth, int UTRecent, int UTStep, int UTCloseFac, bool bColorBar, int nVerbosePar, int UniqueID)
+		{
+			return AddIndicator(new SELRABEXTrendInd(), indicator =>
+			{
+				indicator.UTScope = UTScope;
+				indicator.UTSmooth = UTSmooth;
+				indicator.UTRecent = UTRecent;
+				indicator.UTStep = UTStep;
+				indicator.UTCloseFac = UTCloseFac;
+				indicator.bColorBar = bColorBar;
+				indicator.nVerbosePar = nVerbosePar;
+				indicator.UniqueID = UniqueID;
+			});
+		}
+	}
+}
+
+namespace NinjaTrader.NinjaScript.Strategies
+{
+	public partial class Strategy
+	{
+		public Indicators.SELRABEXTrendInd SELRABEXTrendInd(int UTScope, int UTSmooth, int UTRecent, int UTStep, int UTCloseFac, bool bColorBar, int nVerbosePar, int UniqueID)
+		{
+			return AddIndicator(new Indicators.SELRABEXTrendInd(), indicator =>
+			{
+				indicator.UTScope = UTScope;
+				indicator.UTSmooth = UTSmooth;
+				indicator.UTRecent = UTRecent;
+				indicator.UTStep = UTStep;
+				indicator.UTCloseFac = UTCloseFac;
+				indicator.bColorBar = bColorBar;
+				indicator.nVerbosePar = nVerbosePar;
+				indicator.UniqueID = UniqueID;
+			});
+		}
+	}
+}
+
+#endregion
