@@ -57,7 +57,7 @@ namespace NinjaTrader.NinjaScript
 			OnStateChange();
 		}
 
-		internal void Start(Bars bars)
+		internal void SetBars(Bars bars)
 		{
 			Bars = bars;
 			Time = new Series<DateTime>(this, bars.Times);
@@ -66,8 +66,6 @@ namespace NinjaTrader.NinjaScript
 			Low = new Series<double>(this, bars.Lows);
 			Close = new Series<double>(this, bars.Closes);
 			Volume = new Series<double>(this, bars.Volumes);
-			SetState(State.Configure);
-			SetState(State.DataLoaded);
 		}
 
 		// Attached indicators get each bar before their caller, so that it reads their current values.
@@ -80,19 +78,22 @@ namespace NinjaTrader.NinjaScript
 			OnBarUpdate();
 		}
 
-		// What the generated factories call: defaults, the caller's values, then the caller's bars.
+		// What the generated factories call: defaults, the caller's values and bars, then Configure and DataLoaded.
 		protected T AddIndicator<T>(T indicator, Action<T> setValues) where T : Indicator
 		{
 			indicator.SetState(State.SetDefaults);
 			setValues(indicator);
-			return AttachIndicator(indicator);
+			AttachIndicator(indicator);
+			indicator.SetState(State.Configure);
+			indicator.SetState(State.DataLoaded);
+			return indicator;
 		}
 
-		protected T AttachIndicator<T>(T indicator) where T : Indicator
+		// Gives the indicator this script's bars and each bar's update before this script's.
+		protected void AttachIndicator(Indicator indicator)
 		{
-			indicator.Start(Bars);
+			indicator.SetBars(Bars);
 			indicators.Add(indicator);
-			return indicator;
 		}
 	}
 
@@ -136,18 +137,23 @@ namespace NinjaTrader.NinjaScript
 			Strategy strategy = script as Strategy;
 			if (strategy != null)
 				strategy.Category = Category.Backtest;
-			if (!Try(script, () => script.SetState(State.SetDefaults))
-				|| !Try(script, () => script.Start(bars))
-				|| !Try(script, () => script.SetState(State.Historical)))
+			if (!Change(script, State.SetDefaults))
+				return false;
+			script.SetBars(bars);
+			if (!Change(script, State.Configure) || !Change(script, State.DataLoaded) || !Change(script, State.Historical))
 				return false;
 			for (int bar = 0; bar < bars.Count; bar++)
-				if (!Try(script, () => script.Update(bar)))
+				if (!Try(script, "OnBarUpdate on bar " + bar, () => script.Update(bar)))
 					return false;
-			return Try(script, () => script.SetState(State.Realtime))
-				&& Try(script, () => script.SetState(State.Terminated));
+			return Change(script, State.Realtime) && Change(script, State.Terminated);
 		}
 
-		private static bool Try(NinjaScriptBase script, Action call)
+		private static bool Change(NinjaScriptBase script, State state)
+		{
+			return Try(script, "OnStateChange(" + state + ")", () => script.SetState(state));
+		}
+
+		private static bool Try(NinjaScriptBase script, string where, Action call)
 		{
 			try
 			{
@@ -156,7 +162,6 @@ namespace NinjaTrader.NinjaScript
 			}
 			catch (Exception e)
 			{
-				string where = script.State == State.Historical ? "OnBarUpdate on bar " + script.CurrentBar : "OnStateChange in State " + script.State;
 				Console.WriteLine("Error in " + script.GetType().Name + " " + where + ": " + e.GetType().Name + ": " + e.Message);
 				return false;
 			}
