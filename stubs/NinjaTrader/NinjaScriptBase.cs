@@ -39,7 +39,7 @@ namespace NinjaTrader.NinjaScript
 
 		protected virtual void OnStateChange() { }
 		protected virtual void OnBarUpdate() { }
-		internal virtual void OnBarOpen() { }
+		internal virtual void FillOrders() { }
 
 		public void Print(string text) { Console.WriteLine(text); }
 		public int ToDay(DateTime time) { return time.Year * 10000 + time.Month * 100 + time.Day; }
@@ -74,7 +74,7 @@ namespace NinjaTrader.NinjaScript
 			CurrentBars[0] = bar;
 			foreach (Indicator indicator in indicators)
 				indicator.Update(bar);
-			OnBarOpen();
+			FillOrders();
 			OnBarUpdate();
 		}
 

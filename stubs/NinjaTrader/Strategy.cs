@@ -83,7 +83,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 				Submit(new Order("Stop loss", OrderType.StopMarket, ExitAction()), 0, price, Position.Quantity, 0, 0, OrderState.Submitted);
 		}
 
-		internal override void OnBarOpen()
+		internal override void FillOrders()
 		{
 			bool isLong = Position.MarketPosition == MarketPosition.Long;
 			if (Position.MarketPosition == MarketPosition.Flat)
