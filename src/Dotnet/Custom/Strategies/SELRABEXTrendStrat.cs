@@ -88,7 +88,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 				nVerboseUse		= nVerbosePar;
 
 				bIsBacktest	= false;
-				if(Category != Category.Backtest)			// Category Test/Backtest
+				if(Category == Category.Backtest)			// Category Test/Backtest
 				{
 					bIsBacktest	= true;			// If in Test we do not need to draw
 					nVerboseUse		= 0;
