@@ -24,6 +24,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 	{
 		private double profitTarget, stopLoss;
 		private int entryBar = -1;
+		private string entrySignal;
 		private DateTime entryTime;
 
 		public Category Category { get; internal set; }
@@ -71,7 +72,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 		{
 			profitTarget = price;
 			if (Position.MarketPosition != MarketPosition.Flat)
-				Submit(new Order("Profit target", OrderType.Limit, ExitAction()), price, 0, Position.Quantity, 0, 0, OrderState.Submitted);
+				Submit(ExitOrder("Profit target", OrderType.Limit), price, 0, Position.Quantity, 0, 0, OrderState.Submitted);
 		}
 
 		protected void SetStopLoss(CalculationMode mode, double price) { SetStopLoss("", mode, price, false); }
@@ -80,7 +81,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 		{
 			stopLoss = price;
 			if (Position.MarketPosition != MarketPosition.Flat)
-				Submit(new Order("Stop loss", OrderType.StopMarket, ExitAction()), 0, price, Position.Quantity, 0, 0, OrderState.Submitted);
+				Submit(ExitOrder("Stop loss", OrderType.StopMarket), 0, price, Position.Quantity, 0, 0, OrderState.Submitted);
 		}
 
 		internal override void FillOrders()
@@ -105,12 +106,13 @@ namespace NinjaTrader.NinjaScript.Strategies
 			Position.Quantity = quantity;
 			Position.AveragePrice = Close[0];
 			entryBar = CurrentBar;
+			entrySignal = signalName;
 			entryTime = Time[0];
 		}
 
 		private void Exit(string name, OrderType orderType, double price)
 		{
-			Fill(new Order(name, orderType, ExitAction()), Position.Quantity, price);
+			Fill(ExitOrder(name, orderType), Position.Quantity, price);
 			Trades.Add(new Trade { EntryTime = entryTime, ExitTime = Time[0], MarketPosition = Position.MarketPosition, Quantity = Position.Quantity,
 				EntryPrice = Position.AveragePrice, ExitPrice = price, ExitName = name });
 			Position.MarketPosition = MarketPosition.Flat;
@@ -118,9 +120,10 @@ namespace NinjaTrader.NinjaScript.Strategies
 			Position.AveragePrice = 0;
 		}
 
-		private OrderAction ExitAction()
+		private Order ExitOrder(string name, OrderType orderType)
 		{
-			return Position.MarketPosition == MarketPosition.Long ? OrderAction.Sell : OrderAction.BuyToCover;
+			OrderAction action = Position.MarketPosition == MarketPosition.Long ? OrderAction.Sell : OrderAction.BuyToCover;
+			return new Order(name, orderType, action) { FromEntrySignal = entrySignal };
 		}
 
 		private void Fill(Order order, int quantity, double price)
@@ -159,6 +162,7 @@ namespace NinjaTrader.Cbi
 		public string Name { get; }
 		public OrderType OrderType { get; }
 		public OrderAction OrderAction { get; }
+		public string FromEntrySignal { get; internal set; }
 
 		public override string ToString() { return Name + " " + OrderAction + " " + OrderType; }
 	}

@@ -129,14 +129,14 @@ namespace NinjaTrader.NinjaScript.Strategies
 				if((order.OrderAction == OrderAction.Sell) && (stopPrice >= GetCurrentBid()) )		// Long
 				{
 					stopPrice = GetCurrentBid() - 2 * TickSize;
-					SetStopLoss(order.Name,  CalculationMode.Price, stopPrice,false);
+					SetStopLoss(order.FromEntrySignal,  CalculationMode.Price, stopPrice,false);
 					if(nVerboseUse>0) { Print("OnOrderUpdate: Adjusting Long Stop Price to " + stopPrice + " for " +order.Name);}	
 				}
 				
 				if((order.OrderAction == OrderAction.BuyToCover) && (stopPrice <= GetCurrentAsk()) )		// Short
 				{
 					stopPrice = GetCurrentAsk() + 2 * TickSize;
-					SetStopLoss(order.Name,  CalculationMode.Price, stopPrice, false);	
+					SetStopLoss(order.FromEntrySignal,  CalculationMode.Price, stopPrice, false);	
 					if(nVerboseUse>0) { Print("OnOrderUpdate: Adjusting Short Stop Price to " + stopPrice + " for " +order.Name);}				
 				}
 			}
