@@ -97,7 +97,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 			}
 			else if (State == State.DataLoaded)				// Define derived classes
 			{
-				int		UniqueID = getThreadID();			// Skate ID from .NET
+				int		UniqueID = getThreadID();			// Thread ID from .NET
 
 				
 				TrendGrade		= new Series<int>(this);
@@ -149,9 +149,6 @@ namespace NinjaTrader.NinjaScript.Strategies
 		{
 			if(BarsInProgress != 0) return; // Must use main bar series		
 	
-			int nIdx = CurrentBars[0];
-			int CurrentBar = CurrentBars[0]+1;
-
 			double dblReverseTrack = log.Value[0];					// Look for change of direction
 		
 			string strMsg;
@@ -165,9 +162,8 @@ namespace NinjaTrader.NinjaScript.Strategies
 				log.setBarsReady(true);
 			}
 
-			bool bTradeOn = ((true)? true: false); 				// No trades when indicators are warming up
+			bool bTradeOn = true; 				// No trades when indicators are warming up
 
-			int sizeVal = 0;
 			bool bEntry = false;							// tag for entry this bar
 
 			if( bTradeOn && (CurrentBars[0] >= BarsRequiredToTrade))
@@ -247,7 +243,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 		#region Helpers
 		private int getShares()
 		{
-			int qty = Convert.ToInt32(Quantity);			// Default is Neg=$ or Pos=Shares
+			int qty = Quantity;			// Default is Neg=$ or Pos=Shares
 			if(Quantity < 1)					// -$ or Negtive Shares = up to that amount of $
 			{
 				qty = (int) Math.Floor((-Quantity)/Close[0]);
@@ -323,9 +319,7 @@ namespace NinjaTrader.NinjaScript.Strategies
 
 		private int getThreadID()
 		{
-			Thread current = Thread.CurrentThread;
-			int nID = current.ManagedThreadId;
-			return nID;
+			return Thread.CurrentThread.ManagedThreadId;
 		}
 
 		#endregion
