@@ -104,16 +104,14 @@ namespace NinjaTrader.NinjaScript.Indicators
 		
 		private int getThreadID()
 		{
-			Thread current = Thread.CurrentThread;
-			int nID = current.ManagedThreadId;
-			return nID;
+			return Thread.CurrentThread.ManagedThreadId;
 		}
 		
 		public float getOut(int idx)
 		{
-			//3. Range check and return 
+			// Range check and return 
 			if( idx <0)			 {return 0;}
-			if( idx >= 1000)	 {return 0;}
+			if( idx >= arrValOut.Length)	 {return 0;}
 			return arrValOut[idx];
 		}
 
@@ -121,9 +119,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 		{
 		   if(BarsInProgress != 0) return; 
 		   
-		   int nIdx = CurrentBars[0];
-				
-		   int CurrentBar = CurrentBars[0] + 1;
+		   int nBarNbr = CurrentBars[0] + 1;
 		
 		   double dblReverseTrack = log.Value[0];		   
 
@@ -139,24 +135,21 @@ namespace NinjaTrader.NinjaScript.Indicators
 				log.addMsg(strMsg);
 		   }		   
 		   
-		   if(CurrentBar == 1)		// First time through
+		   if(nBarNbr == 1)		// First time through
 		   {
 				nColorUp					= Color2Int(ColorUp);
 				nColorNeutral			= Color2Int(ColorNeutral);
 				nColorDown				= Color2Int(ColorDown);		   
 		   }
 		   
-		  int dayVal = ToDay(Time[0]);
-		  int timeVal = ToTime(Time[0]);
-
-		  arrValIn[0] = (float) (ToDay(Time[0]) - 19000000);
-		  arrValIn[2] = (float) (ToTime(Time[0])/100);
+		  arrValIn[0] = ToDay(Time[0]) - 19000000;
+		  arrValIn[2] = ToTime(Time[0])/100;
 		  arrValIn[4] = (float) Open[0];
 		  arrValIn[6] = (float) High[0];
 		  arrValIn[8] = (float) Low[0];
 		  arrValIn[10] = (float) Close[0];
 		  arrValIn[12] = (float) Volume[0];
-		  arrValIn[14] = (float) CurrentBar;
+		  arrValIn[14] = nBarNbr;
 		  
 		  arrValIn[16] = BarsPeriod.Value;				// 1-Tick 2-Minute 3-Day 4-Week 5-Month 6-Year 3000=Tick 3001=Second 3002=Volume
 		  arrValIn[18] = log.getBarType();				// 0= not set 1-month 2-Week 3-Day 4-60 min 5-30 min 6-15 minutes 7-5 minutes 8-1 minute 9-Second 10-Tick									
@@ -178,14 +171,9 @@ namespace NinjaTrader.NinjaScript.Indicators
 
 		  arrValIn[40] = UTCloseFac;					// Scale Close adj for step
 		  
-		  int Qty = SELRABEX_UT(strSym,  arrValIn, arrValOut);
+		  SELRABEX_UT(strSym,  arrValIn, arrValOut);
 		  
-		  string RetStr = System.Text.Encoding.ASCII.GetString(arrValOut);
-		  char[] charsToTrim = {' ', '*', '\0'}; 	  
-		  
-          RetStr.TrimEnd(charsToTrim);
-		  
-          Value[0] = (double) arrValIn[104];
+          Value[0] = arrValIn[104];
 		  
 		  
 		  if(nVerboseUse>=0)
