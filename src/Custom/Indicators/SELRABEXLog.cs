@@ -85,7 +85,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 		public double convTicks2Price(double fTicks)
 		{
 			double fH = Bars.Instrument.MasterInstrument.TickSize;
-			return  (double)fTicks * fH;
+			return  fTicks * fH;
 		}
 		public int RGB2Int(int red, int green, int blue)		// Convert red green blue to int
 		{
@@ -130,7 +130,6 @@ namespace NinjaTrader.NinjaScript.Indicators
 				if (!System.IO.File.Exists(strDataDir)) 		// not many daily
 				{	System.IO.Directory.CreateDirectory(strDataDir);}
 
-				getTimeFrame();
 				logFile = strDataDir + strategyName + "_" + getTimeFrame() + ".csv";
  	         	Print(string.Format("Starting Log in: {0}",logFile));	
 			}
